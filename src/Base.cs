@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's base behaviour, which AndroidTool derives from.
+/// </summary>
+public class Base : MonoBehaviour
+{
+}
