@@ -13,18 +13,18 @@ public class AndroidToolWrap
 		// Scripts see AndroidTool as deriving from Base. The registered names below are what
 		// scripts call, so renaming one breaks those scripts.
 		L.BeginClass(typeof(AndroidTool), typeof(Base));
-		L.RegFunction("Vibrate", new LuaCSFunction(AndroidToolWrap.Vibrate));
-		L.RegFunction("ChangeParticleColor", new LuaCSFunction(AndroidToolWrap.ChangeParticleColor));
-		L.RegFunction("showToast", new LuaCSFunction(AndroidToolWrap.showToast));
-		L.RegFunction("JoinQQGroup", new LuaCSFunction(AndroidToolWrap.JoinQQGroup));
-		L.RegFunction("JumpTaptap", new LuaCSFunction(AndroidToolWrap.JumpTaptap));
-		L.RegFunction("Email", new LuaCSFunction(AndroidToolWrap.Email));
-		L.RegFunction("ScanFile", new LuaCSFunction(AndroidToolWrap.ScanFile));
-		L.RegFunction("CreateQRCode", new LuaCSFunction(AndroidToolWrap.CreateQRCode));
-		L.RegFunction("DownFile", new LuaCSFunction(AndroidToolWrap.DownFile));
-		L.RegFunction("InstallNewApp", new LuaCSFunction(AndroidToolWrap.InstallNewApp));
-		L.RegFunction("__eq", new LuaCSFunction(AndroidToolWrap.op_Equality));
-		L.RegFunction("__tostring", new LuaCSFunction(ToLua.op_ToString));
+		L.RegFunction("Vibrate", Vibrate);
+		L.RegFunction("ChangeParticleColor", ChangeParticleColor);
+		L.RegFunction("showToast", showToast);
+		L.RegFunction("JoinQQGroup", JoinQQGroup);
+		L.RegFunction("JumpTaptap", JumpTaptap);
+		L.RegFunction("Email", Email);
+		L.RegFunction("ScanFile", ScanFile);
+		L.RegFunction("CreateQRCode", CreateQRCode);
+		L.RegFunction("DownFile", DownFile);
+		L.RegFunction("InstallNewApp", InstallNewApp);
+		L.RegFunction("__eq", op_Equality);
+		L.RegFunction("__tostring", ToLua.op_ToString);
 		L.EndClass();
 	}
 

@@ -9,10 +9,10 @@ public class AnimationEventWrap
 		// Scripts see AnimationEvent as a MonoBehaviour, with action exposed as a readable and
 		// writable field.
 		L.BeginClass(typeof(AnimationEvent), typeof(MonoBehaviour));
-		L.RegFunction("EffectPlayEnd", new LuaCSFunction(AnimationEventWrap.EffectPlayEnd));
-		L.RegFunction("__eq", new LuaCSFunction(AnimationEventWrap.op_Equality));
-		L.RegFunction("__tostring", new LuaCSFunction(ToLua.op_ToString));
-		L.RegVar("action", new LuaCSFunction(AnimationEventWrap.get_action), new LuaCSFunction(AnimationEventWrap.set_action));
+		L.RegFunction("EffectPlayEnd", EffectPlayEnd);
+		L.RegFunction("__eq", op_Equality);
+		L.RegFunction("__tostring", ToLua.op_ToString);
+		L.RegVar("action", get_action, set_action);
 		L.EndClass();
 	}
 
