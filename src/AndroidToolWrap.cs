@@ -64,10 +64,10 @@ public class AndroidToolWrap
 			AndroidTool androidTool = (AndroidTool)ToLua.CheckObject<AndroidTool>(L, 1);
 			ParticleSystem system = (ParticleSystem)ToLua.CheckObject(L, 2, typeof(ParticleSystem));
 			float h = (float)LuaDLL.luaL_checknumber(L, 3);
-			float h2 = (float)LuaDLL.luaL_checknumber(L, 4);
-			float h3 = (float)LuaDLL.luaL_checknumber(L, 5);
-			float h4 = (float)LuaDLL.luaL_checknumber(L, 6);
-			androidTool.ChangeParticleColor(system, h, h2, h3, h4);
+			float s = (float)LuaDLL.luaL_checknumber(L, 4);
+			float v = (float)LuaDLL.luaL_checknumber(L, 5);
+			float a = (float)LuaDLL.luaL_checknumber(L, 6);
+			androidTool.ChangeParticleColor(system, h, s, v, a);
 			result = 0;
 		}
 		catch (Exception e)
